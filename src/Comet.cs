@@ -165,7 +165,7 @@ public class Comet : MonoBehaviour
             {
                 horizontalImpactPosition = Random.Range((-normalCometHorizontalSpawnPositionLimit) * 0.6f, 1.0f);
             }
-            else if (horizontalSpawnPosition < specialCometHorizontalSpawnPositionLimit)
+            else if (horizontalSpawnPosition < -specialCometHorizontalSpawnPositionLimit)
             {
                 horizontalImpactPosition = Random.Range(-1.0f, (normalCometHorizontalSpawnPositionLimit) * 0.6f);
             }
@@ -253,8 +253,8 @@ public class Comet : MonoBehaviour
             transform.GetChild(0).gameObject.GetComponent<ParticleSystem>().enableEmission = true;  //Setting particles to true
             transform.GetChild(1).gameObject.SetActive(true);       //Setting trail of the comet to true
             GetComponent<Collider2D>().enabled = true;              //Collider to true
-            Color tmpColor = GetComponent<SpriteRenderer>().color;  //Color is the sprite render with r g b and 0.5f
-            GetComponent<SpriteRenderer>().color = new Color(tmpColor.r, tmpColor.g, tmpColor.b, 0.5f);
+            Color tmpColor = GetComponent<SpriteRenderer>().color;  //Color is the sprite render with r g b and 1f
+            GetComponent<SpriteRenderer>().color = new Color(tmpColor.r, tmpColor.g, tmpColor.b, 1f);
         }
     }
 
