@@ -22,7 +22,7 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return !(o is null) && !o.destroyed; }
-        public override bool Equals(object o) { return o is Object && this == (Object)o; }
+        public override bool Equals(object o) { return ReferenceEquals(this, o); }
         public override int GetHashCode() { return base.GetHashCode(); }
 
         /// <summary>Takes effect at the end of the frame.</summary>
