@@ -37,8 +37,6 @@ namespace UnityEngine
     {
         private Vector3[] positions = new Vector3[0];
 
-        public int positionCount { get { return positions.Length; } }
-        public Vector3 GetPosition(int index) { return positions[index]; }
         public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
         public void SetWidth(float start, float end) { }

@@ -31,7 +31,6 @@ namespace UnityEngine
         private static int frame;
         private static int pendingLevel = -1;
         private static int pendingFrame;
-        private static AsyncOperation pendingOperation;
 
         /// <summary>Where Debug.Log, print and OpenURL write their lines.</summary>
         public static TextWriter Output = Console.Out;
@@ -160,15 +159,13 @@ namespace UnityEngine
                 int level = pendingLevel;
                 pendingLevel = -1;
                 Load(level);
-                if (pendingOperation != null) pendingOperation.isDone = true;
             }
         }
 
-        internal static void LoadLater(int level, bool async, AsyncOperation operation)
+        internal static void LoadLater(int level, bool async)
         {
             pendingLevel = level;
             pendingFrame = async ? frame + 1 : frame;
-            pendingOperation = operation;
         }
 
         /// <summary>Replaces the scene: all but the kept objects go, the builder makes the new scene, then it wakes.</summary>

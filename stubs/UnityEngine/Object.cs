@@ -108,7 +108,6 @@ namespace UnityEngine
             foreach (Type t in components) AddComponent(t);
         }
 
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return selfActive; } }
         public bool activeInHierarchy
         {
@@ -262,7 +261,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform parentTransform;
         [NonSerialized] internal List<Transform> children = new List<Transform>();
@@ -270,9 +269,7 @@ namespace UnityEngine
         private Vector3 localAngles;
         private Vector3 localScaleValue = Vector3.one;
 
-        public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
         public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; } }
-        public Vector3 localEulerAngles { get { return localAngles; } set { localAngles = value; } }
 
         public Vector3 lossyScale
         {
@@ -311,7 +308,6 @@ namespace UnityEngine
         public Transform root { get { return parentTransform is null ? this : parentTransform.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {

@@ -47,14 +47,13 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
         /// <summary>Loads at the end of the frame.</summary>
-        public static void LoadLevel(int index) { Host.LoadLater(index, false, null); }
+        public static void LoadLevel(int index) { Host.LoadLater(index, false); }
 
         /// <summary>Loads at the end of the next frame.</summary>
         public static AsyncOperation LoadLevelAsync(int index)
         {
-            var operation = new AsyncOperation();
-            Host.LoadLater(index, true, operation);
-            return operation;
+            Host.LoadLater(index, true);
+            return new AsyncOperation();
         }
 
         /// <summary>No browser here: the address is printed.</summary>
