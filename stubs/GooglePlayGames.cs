@@ -1,14 +1,12 @@
 // Stand-in for the Google Play Games sign-in plugin and Unity's Social.localUser: there is no
-// account service here, so sign-in always answers "not signed in".
+// account service here, so sign-in always answers "not signed in" and writes one line saying so.
 using System;
 
 namespace GooglePlayGames
 {
 	public class PlayGamesPlatform
 	{
-		public static bool Activated { get; private set; }
-
-		public static void Activate() { Activated = true; }
+		public static void Activate() { }
 	}
 }
 
@@ -16,7 +14,11 @@ namespace UnityEngine.SocialPlatforms
 {
 	public class LocalUser
 	{
-		public void Authenticate(Action<bool> callback) { callback(false); }
+		public void Authenticate(Action<bool> callback)
+		{
+			Debug.Log("Sign-in: not signed in");
+			callback(false);
+		}
 	}
 }
 

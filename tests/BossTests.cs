@@ -160,6 +160,7 @@ public class BossTests
 		Assert.True(Game.Get<CometHandlerRankedPlay>("Comet Handler").CometFrequency < 2);
 
 		Bounce(Bounce());
+		Assert.Equal(1, UICanvasManager.instance.rankedPlayScoreInt);
 		Assert.Equal("1", Game.Get<Text>("Ranked Play Score").text);
 
 		HitHandler city = Game.Get<HitHandler>("City");

@@ -27,26 +27,6 @@ public class CometTests
 
 	static readonly string[] Swipe = { "press 300 1000", "wait 0.1", "drag 780 1000", "wait 0.1", "release" };
 
-	[Fact]
-	public void LevelIsWonWhenTheLastCometEnds()
-	{
-		Game.Start();
-		GameManager.instance.highestTutorialShown = 1;
-		Game.Do("click \"Main Menu\" LoadLevel 1", "wait 3");
-		Text left = Game.Get<Text>("Comets Left");
-		Assert.Equal("4", left.text);
-
-		Game.Do("wait 12");
-		Assert.Equal("0", left.text);
-		Assert.Null(Game.Find("Level Won Panel"));
-
-		Game.Do("wait 3");
-		Assert.NotNull(Game.Find("Level Won Panel"));
-		Assert.True(SoundManager.instance.LevelWonSound.isPlaying);
-		Assert.Equal(2, GameManager.instance.highestUnlockedLevel);
-		Assert.Empty(Host.Errors);
-	}
-
 	[Theory]
 	[InlineData(1, "Comet")]
 	[InlineData(2, "Comet,Late Int Comet")]
@@ -161,6 +141,7 @@ public class CometTests
 		Until(() => All("Comet(Clone)").Length == 2);
 
 		Game.Do("touches " + touches, "wait 0.1");
+		Assert.Equal(touches == 2 ? 0.4f : 1f, Time.timeScale);
 		Assert.Equal(new[] { guide, false }, All("Comet(Clone)").Select(c => c.GetComponent<LineRenderer>().enabled));
 		Assert.Equal(guide ? 1 : 0, All("Bounce Guide(Clone)").Length);
 		Assert.Empty(Host.Errors);

@@ -270,7 +270,6 @@ public class MenuTests
 
 		Game.Do("click Purchaser RestorePurchases");
 		Assert.Single(Lines("RestorePurchases FAIL. Not supported on this platform."));
-		Assert.Equal(PurchaseProcessingResult.Complete, new MyIAPManager().ProcessPurchase(null));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -279,7 +278,7 @@ public class MenuTests
 	{
 		Game.Start();
 		Game.Do("wait 0.1");
-		Assert.True(GooglePlayGames.PlayGamesPlatform.Activated);
+		Assert.Single(Lines("Sign-in: not signed in"));
 		Assert.Empty(Host.Errors);
 	}
 

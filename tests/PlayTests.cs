@@ -65,37 +65,6 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void ABounceInRankedPlayScoresOncePerComet()
-	{
-		Play(10);
-		Game.Do("wait 2.5");
-		for (int i = 0; i < 2; i++)
-		{
-			Swipe();
-			Game.Do("collide \"Comet(Clone)\" \"Reflector(Clone)\"");
-		}
-		Assert.Equal(1, UICanvasManager.instance.rankedPlayScoreInt);
-		Assert.Equal("1", UICanvasManager.instance.rankedPlayScore.text);
-		Assert.Empty(Host.Errors);
-	}
-
-	[Fact]
-	public void SlowMotionWithThePathUpgradeShowsTheBounceGuide()
-	{
-		Play(1, "Path", "SlowMo");
-		Game.Do("wait 2.5");
-		Swipe(1020, 60);
-		Game.Do("wait 0.1");
-		Assert.Null(Game.Find("Bounce Guide(Clone)"));
-
-		Game.Do("touches 2", "wait 0.1");
-		Assert.Equal(0.4f, Time.timeScale);
-		Assert.NotNull(Game.Find("Bounce Guide(Clone)"));
-		Assert.True(Game.Get<LineRenderer>("Comet(Clone)").enabled);
-		Assert.Empty(Host.Errors);
-	}
-
-	[Fact]
 	public void TheDestroyerDestroysEveryComet()
 	{
 		Play(1, "Destroyer");
@@ -153,25 +122,18 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void AHitCostsAShieldWithAnExplosionAndSmoke()
+	public void TheLastShieldLostLosesTheLevelAndStopsCometsAndRegeneration()
 	{
-		Play(1);
+		Play(3, "ShieldReg");
 		Game.Do("wait 2.5", "collide \"Comet(Clone)\" City");
 		Assert.NotNull(Game.Find("City Explosion(Clone)"));
 		Assert.NotNull(Game.Find("City Smoke(Clone)"));
 		Assert.True(SoundManager.instance.cityHitSound.isPlaying);
 		Game.Do("wait 0.1");
 		Assert.Equal("4", Game.Get<Text>("Shields").text);
-		Assert.Empty(Host.Errors);
-	}
-
-	[Fact]
-	public void TheLastShieldLostLosesTheLevelAndStopsCometsAndRegeneration()
-	{
-		Play(3, "ShieldReg");
-		Game.Do("wait 0.5");
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < 4; i++)
 			Game.Do("wait 2", "collide \"Comet(Clone)\" City");
+		Game.Do("wait 0.1");
 		Assert.True(GameManager.instance.gameLost);
 		Game.Do("wait 6");
 		Assert.NotNull(Game.Find("Level Lost Panel"));

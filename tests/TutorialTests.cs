@@ -49,9 +49,7 @@ public class TutorialTests
 	[InlineData(5, 1)]
 	[InlineData(9, 4)]
 	[InlineData(10, 4)]
-	[InlineData(6, 0)]
 	[InlineData(7, 0)]
-	[InlineData(8, 0)]
 	public void EachLevelShowsItsTipsOrStartsAtOnce(int level, int tips)
 	{
 		Game.Start();

@@ -6,9 +6,9 @@ using System.Collections.Generic;
 namespace UnityEngine.Purchasing
 {
 	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum PurchaseProcessingResult { Complete, Pending }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-	public enum PurchaseFailureReason { PurchasingUnavailable, UserCancelled, PaymentDeclined, Unknown }
+	public enum PurchaseProcessingResult { Complete }
+	public enum InitializationFailureReason { }
+	public enum PurchaseFailureReason { PurchasingUnavailable }
 
 	public static class GooglePlay { public const string Name = "GooglePlay"; }
 	public static class AppleAppStore { public const string Name = "AppleAppStore"; }
@@ -38,7 +38,7 @@ namespace UnityEngine.Purchasing
 		// No store is chosen here, so the store-specific id is the general one.
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
 		{
-			products.Add(new Product(new ProductDefinition(id, id, type)));
+			products.Add(new Product(new ProductDefinition(id, id)));
 			return this;
 		}
 	}
@@ -47,13 +47,11 @@ namespace UnityEngine.Purchasing
 	{
 		public readonly string id;
 		public readonly string storeSpecificId;
-		public readonly ProductType type;
 
-		public ProductDefinition(string id, string storeSpecificId, ProductType type)
+		public ProductDefinition(string id, string storeSpecificId)
 		{
 			this.id = id;
 			this.storeSpecificId = storeSpecificId;
-			this.type = type;
 		}
 	}
 
