@@ -233,6 +233,11 @@ public class Comet : MonoBehaviour
         {
             yield return new WaitForSeconds(0.1f);      //Waits for the comet to break for a sef of time
         }
+        // A comet already cleaned up (by the destroyer or the city) does not split.
+        if (preparedForDestruction)
+        {
+            yield break;
+        }
         transform.GetChild(1).gameObject.SetActive(false);   //Sets the gameobject to false
         // Needs an object named "Comet Handler" with a CometHandler, which Ranked Play scenes do
         // not set up.
@@ -279,8 +284,9 @@ public class Comet : MonoBehaviour
 
     public void DestroyComet()
     {
-        // Winning happens when the last comet is destroyed, whether it was caught or hit the city.
-        if (lastComet)                                  //If last comet is true
+        // Winning happens when the last comet is destroyed, whether it was caught or hit the city,
+        // unless the level is already lost.
+        if (lastComet && !GameManager.instance.gameLost)    //If last comet is true and the level is not lost
         {
             GameObject uiCanvas = GameObject.Find("UI Canvas"); //Finding the canvas
             uiCanvas.GetComponent<UICanvasManager>().OnLevelWon(); // Runs the OnLevelWon in the function in UI canvasmanager file

@@ -42,6 +42,11 @@ public class HitHandler : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         shieldsLeftText.text = shieldsLeft.ToString();
+        // A city hit or an abduction can take the last shield; a won level is not lost after.
+        if (shieldsLeft <= 0 && !GameManager.instance.gameWon)
+        {
+            GameManager.instance.gameLost = true;
+        }
     }
 
     IEnumerator RegenerateShield(float shieldRegenerationDuration)
@@ -51,7 +56,7 @@ public class HitHandler : MonoBehaviour {
         while (!GameManager.instance.gameLost && !GameManager.instance.gameWon)
         {
             yield return new WaitForSeconds(shieldRegenerationDuration);
-            if (shieldsLeft < startingShields)
+            if (shieldsLeft < startingShields && !GameManager.instance.gameLost && !GameManager.instance.gameWon)
             {
                 shieldsLeft++;
             }
@@ -84,12 +89,6 @@ public class HitHandler : MonoBehaviour {
         {
             GameObject citySmokeInstance = Instantiate(citySmokePrefab);
             citySmokeInstance.transform.position = col.transform.position;
-        }
-
-        // Checked with == so the loss is flagged only on the hit that reaches exactly zero.
-        if (shieldsLeft == 0)
-        {
-            GameManager.instance.gameLost = true;
         }
     }
 }

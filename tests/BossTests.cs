@@ -36,8 +36,11 @@ public class BossTests
 		Assert.NotNull(Game.Find("UFO Ray"));
 		Assert.True(citizen.velocity.y > 0);
 
+		// Taking the last shield loses the level.
+		Game.Get<HitHandler>("City").shieldsLeft = 1;
 		Game.Do("trigger UFO(Clone) Citizen(Clone)", "wait 2");
-		Assert.Equal(4, Game.Get<HitHandler>("City").shieldsLeft);
+		Assert.Equal(0, Game.Get<HitHandler>("City").shieldsLeft);
+		Assert.NotNull(Game.Find("Level Lost Panel"));
 		Assert.Null(Game.Find("UFO(Clone)"));
 		Assert.Null(Game.Find("Citizen(Clone)"));
 
@@ -71,9 +74,12 @@ public class BossTests
 		Game.Do("wait 2");
 		Assert.True(citizen.transform.GetChild(0).gameObject.activeSelf);
 
-		// The next UFO's abduction costs a shield.
+		// The next UFO's abduction costs a shield; after a win, the last one does not lose the level.
+		UICanvasManager.instance.OnLevelWon();
+		Game.Get<HitHandler>("City").shieldsLeft = 1;
 		Game.Do("wait 8", "trigger \"" + name + "\" Citizen(Clone)", "wait 0.1");
-		Assert.Equal(4, Game.Get<HitHandler>("City").shieldsLeft);
+		Assert.Equal(0, Game.Get<HitHandler>("City").shieldsLeft);
+		Assert.Null(Game.Find("Level Lost Panel"));
 		Assert.Empty(Host.Errors);
 	}
 

@@ -27,6 +27,27 @@ public class CometTests
 
 	static readonly string[] Swipe = { "press 300 1000", "wait 0.1", "drag 780 1000", "wait 0.1", "release" };
 
+	[Fact]
+	public void LevelLostOnItsLastCometIsNotWon()
+	{
+		Game.Start();
+		GameManager.instance.highestTutorialShown = 1;
+		Game.Do("click \"Main Menu\" LoadLevel 1", "wait 1");
+		// Each of the five comets hits the city on its way down.
+		Func<GameObject> flying = () => All("Comet(Clone)").FirstOrDefault(c => c.GetComponent<Collider2D>().enabled && c.transform.position.y < 12);
+		for (int i = 0; i < 5; i++)
+		{
+			Until(() => flying() != null);
+			Host.Contact(flying(), Game.Find("City"), false);
+		}
+		Game.Do("wait 2");
+		Assert.NotNull(Game.Find("Level Lost Panel"));
+		Assert.Null(Game.Find("Level Won Panel"));
+		Assert.False(SoundManager.instance.LevelWonSound.isPlaying);
+		Assert.Equal(1, GameManager.instance.highestUnlockedLevel);
+		Assert.Empty(Host.Errors);
+	}
+
 	[Theory]
 	[InlineData(1, "Comet")]
 	[InlineData(2, "Comet,Late Int Comet")]
@@ -73,6 +94,19 @@ public class CometTests
 		Assert.All(pieces, v => Assert.Equal(flight.magnitude, v.magnitude, 3));
 		Assert.Equal(40, Vector2.Angle(pieces[0], pieces[1]), 1);
 		Assert.False(breakable.GetComponent<SpriteRenderer>().enabled);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void BreakableCometTakenByTheDestroyerDoesNotSplit()
+	{
+		Game.Start();
+		GameManager.instance.upgradeLevel["Destroyer"] = 1;
+		Game.Level(4);
+		// Within a second of the split height, so the comet is still there when it passes it.
+		Until(() => Game.Find("Breakable Comet(Clone)") != null && Game.Find("Breakable Comet(Clone)").transform.position.y < 7);
+		Game.Do("touches 3", "wait 1");
+		Assert.Null(Game.Find("Comet Pieces(Clone)"));
 		Assert.Empty(Host.Errors);
 	}
 

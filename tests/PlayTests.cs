@@ -139,10 +139,9 @@ public class PlayTests
 		Assert.NotNull(Game.Find("Level Lost Panel"));
 		Assert.DoesNotContain(Host.Objects, o => o.GetComponent<Comet>() != null);
 
+		// No shield comes back after the loss.
 		Game.Do("wait 90");
-		int shields = Shields;
-		Game.Do("wait 300");
-		Assert.Equal(shields, Shields);
+		Assert.Equal(0, Shields);
 		Assert.Empty(Host.Errors);
 	}
 
