@@ -103,7 +103,7 @@ public static class Scenes
 		sound.weaponFiredSound = go.AddComponent<AudioSource>();
 	}
 
-	static void UpgradesManagerObject(Text actionText)
+	static UpgradesManager UpgradesManagerObject(Text actionText)
 	{
 		UpgradesManager upgrades = Make("Upgrades Manager", null).AddComponent<UpgradesManager>();
 		upgrades.collectorRadiusLevels = new float[] { 1, 1.2f, 1.4f, 1.6f };
@@ -112,6 +112,7 @@ public static class Scenes
 		upgrades.slowMoTimeScale = 0.4f;
 		upgrades.slowMoDuration = 3;
 		upgrades.upgradeActionText = actionText;
+		return upgrades;
 	}
 
 	static void BuildMenu()
@@ -217,7 +218,7 @@ public static class Scenes
 	{
 		MainCamera();
 		SoundManagerObject();
-		UpgradesManagerObject(null);
+		UpgradesManager upgrades = UpgradesManagerObject(null);
 
 		GameObject canvas = UI("UI Canvas", null);
 		UICanvasManager ui = canvas.AddComponent<UICanvasManager>();
@@ -228,11 +229,17 @@ public static class Scenes
 		Text streakText = Label("Streak", hud, "0");
 		ui.rankedPlayScore = Label("Ranked Play Score", hud, "0");
 		ui.rankedPlayScore.gameObject.SetActive(level == 10);
+		upgrades.destroyersLeftText = Label("Destroyers", hud, "");
+		upgrades.slowMosLeftText = Label("Slow Motions", hud, "");
 		GameObject options = UI("Options Panel", canvas, typeof(Image));
 		ui.levelWonPanel = Hidden(UI("Level Won Panel", canvas, typeof(Image)));
 		Label("Text", ui.levelWonPanel, "Level Complete");
 		ui.levelLostPanel = Hidden(UI("Level Lost Panel", canvas, typeof(Image)));
 		Label("Text", ui.levelLostPanel, "Level Failed");
+		if (level == 10)
+		{
+			ui.rankedPlayHighScore = Label("High Score", ui.levelLostPanel, "");
+		}
 
 		GameObject city = Make("City", null, typeof(SpriteRenderer), typeof(Collider2D));
 		city.transform.position = new Vector3(0, 4.5f, 0);

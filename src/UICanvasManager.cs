@@ -11,6 +11,8 @@ public class UICanvasManager : MonoBehaviour {
 
 	public Text rankedPlayScore;
 	public int rankedPlayScoreInt;
+	// Shown on the ranked play lost panel.
+	public Text rankedPlayHighScore;
 
 	public GameObject levelWonPanel;
 	public GameObject levelLostPanel;
@@ -33,6 +35,7 @@ public class UICanvasManager : MonoBehaviour {
 					GameManager.instance.rankedPlayHighScoreInt = rankedPlayScoreInt;
 					GameManager.instance.Save ();
 				}
+				rankedPlayHighScore.text = GameManager.instance.rankedPlayHighScoreInt.ToString ();
 			} else {
 				CometHandler.instance.CancelInvoke ("DropComet");
 			}

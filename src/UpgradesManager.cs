@@ -18,6 +18,9 @@ public class UpgradesManager : MonoBehaviour {
 	public float slowMoDuration;
 
 	public Text upgradeActionText;
+	// The charges left on a level's HUD; the menu has none.
+	public Text destroyersLeftText;
+	public Text slowMosLeftText;
 
 	public float collectorRadius;
 	public float bounceLength;
@@ -32,6 +35,8 @@ public class UpgradesManager : MonoBehaviour {
 	void Awake () {
 		instance = this;
 		InitializeUpgradesManager ();
+		// One of each charge comes back every 45 seconds, as the ranked play tutorial tells.
+		InvokeRepeating ("RegenerateCharges", 45, 45);
 	}
 
 	public void InitializeUpgradesManager () {
@@ -52,10 +57,26 @@ public class UpgradesManager : MonoBehaviour {
 		return GameManager.instance.upgradeLevel [upgrade];
 	}
 
+	void RegenerateCharges () {
+		// Never above the maximum, the upgrade level.
+		if (slowMosLeft < UpgradeLevel ("SlowMo")) {
+			slowMosLeft++;
+		}
+		if (destroyersLeft < UpgradeLevel ("Destroyer")) {
+			destroyersLeft++;
+		}
+	}
+
 	void Update () {
+		if (destroyersLeftText != null) {
+			destroyersLeftText.text = destroyersLeft.ToString ();
+			slowMosLeftText.text = slowMosLeft.ToString ();
+		}
 		// Only the frame on which the touch count changes counts, so a held touch spends one
-		// charge. The menu has no comets to slow or destroy.
-		if (Input.touchCount != prevTouchCount && Application.loadedLevel != 0) {
+		// charge. The menu, and a level whose tutorial has not started the comet handler yet, have
+		// no comets to slow or destroy.
+		bool cometHandlerRuns = CometHandler.instance != null || CometHandlerRankedPlay.instance != null;
+		if (Input.touchCount != prevTouchCount && Application.loadedLevel != 0 && cometHandlerRuns) {
 			if (Input.touchCount == 2 && slowMosLeft > 0 && !slowMoActive) {
 				slowMosLeft--;
 				StartCoroutine (SlowMotion ());

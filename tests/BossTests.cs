@@ -176,6 +176,7 @@ public class BossTests
 			Game.Do("wait 2");
 		}
 		Assert.NotNull(Game.Find("Level Lost Panel"));
+		Assert.Equal(kept.ToString(), Game.Get<Text>("High Score").text);
 		Game.Do("wait 10");
 		Assert.DoesNotContain(Host.Objects, o => o.GetComponent<Comet>() != null);
 		GameManager.instance.rankedPlayHighScoreInt = -1;

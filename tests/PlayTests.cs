@@ -77,6 +77,24 @@ public class PlayTests
 		Game.Do("wait 1");
 		Assert.All(comets, c => Assert.DoesNotContain(c, Host.Objects));
 		Assert.Empty(Host.Errors);
+
+		// The spent charge comes back within 45 s, never above the upgrade level.
+		Text destroyers = Game.Get<Text>("Destroyers");
+		Assert.Equal("0", destroyers.text);
+		Game.Do("wait 45");
+		Assert.Equal("1", destroyers.text);
+		Game.Do("wait 45");
+		Assert.Equal("1", destroyers.text);
+	}
+
+	[Fact]
+	public void TouchesDuringATutorialSpendNothing()
+	{
+		Game.Start();
+		GameManager.instance.upgradeLevel["Destroyer"] = 1;
+		Game.Do("click \"Main Menu\" LoadLevel 1", "wait 2", "touches 3", "wait 0.1", "touches 0", "wait 0.1");
+		Assert.Equal("1", Game.Get<Text>("Destroyers").text);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
