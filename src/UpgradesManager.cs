@@ -75,8 +75,8 @@ public class UpgradesManager : MonoBehaviour {
 		// Only the frame on which the touch count changes counts, so a held touch spends one
 		// charge. The menu, and a level whose tutorial has not started the comet handler yet, have
 		// no comets to slow or destroy.
-		bool cometHandlerRuns = CometHandler.instance != null || CometHandlerRankedPlay.instance != null;
-		if (Input.touchCount != prevTouchCount && Application.loadedLevel != 0 && cometHandlerRuns) {
+		if (Input.touchCount != prevTouchCount && Application.loadedLevel != 0
+			&& (CometHandler.instance != null || CometHandlerRankedPlay.instance != null)) {
 			if (Input.touchCount == 2 && slowMosLeft > 0 && !slowMoActive) {
 				slowMosLeft--;
 				StartCoroutine (SlowMotion ());
