@@ -182,8 +182,9 @@ public class CometHandler : MonoBehaviour
     /// </summary>
     public void BreakComet(Vector3 position, Vector2 velocity, bool bouncing) //Comet breaks into pieces
     {
-        // Vector2.Angle gives 0 to 90 here. The signs are put back through Mathf.Sign below.
-        float velocityAngle = Vector2.Angle(velocity, new Vector2(velocity.x, 0));                          //Breaking into different angle categories
+        // Vector2.Angle gives 0 to 90 here, and 90 for a straight fall. The signs are put back through
+        // Mathf.Sign below.
+        float velocityAngle = Vector2.Angle(velocity, new Vector2(Mathf.Sign(velocity.x), 0));                          //Breaking into different angle categories
         float brokenCometXSpeed = Mathf.Sign(velocity.x) * velocity.magnitude * Mathf.Cos((velocityAngle - 20) * Mathf.Deg2Rad);   //This part of comet x
         float brokenCometYSpeed = Mathf.Sign(velocity.y) * velocity.magnitude * Mathf.Sin((velocityAngle - 20) * Mathf.Deg2Rad);   //This part of comet y
         theComet = Instantiate(cometPieces);                                                                //Instantiation of breaking comet

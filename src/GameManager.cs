@@ -175,13 +175,14 @@ public class GameManager : MonoBehaviour {
     public void Load()
     {
         BinaryFormatter bf = new BinaryFormatter();
-        // The binder rejects every type except PlayerData, so a save holding anything else throws
-        // instead of being deserialized.
+        // The binder rejects every type except PlayerData, so a save holding anything else is not
+        // deserialized.
         bf.Binder = new PlayerDataBinder();
         FileStream file;
         if (File.Exists(Application.persistentDataPath + "/PlayerInfo.dat")) {
             file = File.Open(Application.persistentDataPath + "/PlayerInfo.dat", FileMode.Open);
 
+            try {
 				PlayerData data = (PlayerData)bf.Deserialize(file);
 
 				totalScore = data.totalScore;
@@ -202,6 +203,10 @@ public class GameManager : MonoBehaviour {
 				rankedPlayModeUnlocked = data.rankedPlayModeUnlocked;
 				gamePurchased = data.gamePurchased;
 				timesAdsNotShown = data.timesAdsNotShown;
+            } catch (SerializationException) {
+                // A corrupt save, or one the binder refuses, is not read: the in-memory fields keep
+                // their current values and the file is still closed below.
+            }
         }
         else
         {

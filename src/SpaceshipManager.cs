@@ -165,7 +165,7 @@ public class SpaceshipManager : MonoBehaviour {
 			if (rect.anchorMax.x > 0.59f)
 			{
 				Text textImage = endgameText;
-				textImage.color = textImage.color + new Color(0,0,0,-0.02f);
+				textImage.color = new Color(textImage.color.r, textImage.color.g, textImage.color.b, Mathf.Clamp01(textImage.color.a - 0.02f));
 			}
 			if (rect.anchorMax.x > 0.6f)
 			{
@@ -194,7 +194,7 @@ public class SpaceshipManager : MonoBehaviour {
 			if (rect.anchorMax.x > 0.59f)
 			{
 				Text textImage = endgameText;
-				textImage.color = textImage.color + new Color(0,0,0,-0.02f);
+				textImage.color = new Color(textImage.color.r, textImage.color.g, textImage.color.b, Mathf.Clamp01(textImage.color.a - 0.02f));
 			}
 			if (rect.anchorMax.x > 0.6f)
 			{
@@ -223,7 +223,7 @@ public class SpaceshipManager : MonoBehaviour {
 			if (rect.anchorMax.x > 0.59f)
 			{
 				Text textImage = endgameText;
-				textImage.color = textImage.color + new Color(0,0,0,-0.02f);
+				textImage.color = new Color(textImage.color.r, textImage.color.g, textImage.color.b, Mathf.Clamp01(textImage.color.a - 0.02f));
 			}
 			if (rect.anchorMax.x > 0.6f)
 			{
@@ -252,7 +252,7 @@ public class SpaceshipManager : MonoBehaviour {
 			if (rect.anchorMax.x > 0.59f)
 			{
 				Text textImage = endgameText;
-				textImage.color = textImage.color + new Color(0,0,0,-0.02f);
+				textImage.color = new Color(textImage.color.r, textImage.color.g, textImage.color.b, Mathf.Clamp01(textImage.color.a - 0.02f));
 			}
 			if (rect.anchorMax.x > 0.6f)
 			{

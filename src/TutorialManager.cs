@@ -279,9 +279,9 @@ public class TutorialManager : MonoBehaviour
 		reflectorHandler.SetActive(true);
 		cometHandler.SetActive(true);
 
-		// Records the level whose tutorial was shown so PrepareTutorial skips it next time unless
-		// the tutorial toggle is on.
-		GameManager.instance.highestTutorialShown = 1;
+		// Records the level whose tutorial was shown, unless a later one was, so PrepareTutorial skips
+		// it next time unless the tutorial toggle is on.
+		GameManager.instance.highestTutorialShown = Mathf.Max(GameManager.instance.highestTutorialShown, 1);
 		GameManager.instance.Save();
 	}
 
@@ -299,7 +299,7 @@ public class TutorialManager : MonoBehaviour
 		reflectorHandler.SetActive(true);
 		cometHandler.SetActive(true);
 		
-		GameManager.instance.highestTutorialShown = 2;
+		GameManager.instance.highestTutorialShown = Mathf.Max(GameManager.instance.highestTutorialShown, 2);
 		GameManager.instance.Save();
 	}
 
@@ -317,7 +317,7 @@ public class TutorialManager : MonoBehaviour
 		reflectorHandler.SetActive(true);
 		cometHandler.SetActive(true);
 		
-		GameManager.instance.highestTutorialShown = 3;
+		GameManager.instance.highestTutorialShown = Mathf.Max(GameManager.instance.highestTutorialShown, 3);
 		GameManager.instance.Save();
 	}
 
@@ -335,7 +335,7 @@ public class TutorialManager : MonoBehaviour
 		reflectorHandler.SetActive(true);
 		cometHandler.SetActive(true);
 		
-		GameManager.instance.highestTutorialShown = 4;
+		GameManager.instance.highestTutorialShown = Mathf.Max(GameManager.instance.highestTutorialShown, 4);
 		GameManager.instance.Save();
 	}
 
@@ -355,7 +355,7 @@ public class TutorialManager : MonoBehaviour
 		// Level 5 brings in UFOs, so their spawner is enabled only after the tip is dismissed.
 		UFOHandler.GetComponent<UFOManager>().enabled = true;
 		
-		GameManager.instance.highestTutorialShown = 5;
+		GameManager.instance.highestTutorialShown = Mathf.Max(GameManager.instance.highestTutorialShown, 5);
 		GameManager.instance.Save();
 	}
 
@@ -444,7 +444,7 @@ public class TutorialManager : MonoBehaviour
 		cometHandler.SetActive(true);
 		spaceship.GetComponent<SpaceshipManager>().enabled = true;
 		
-		GameManager.instance.highestTutorialShown = 9;
+		GameManager.instance.highestTutorialShown = Mathf.Max(GameManager.instance.highestTutorialShown, 9);
 		GameManager.instance.Save();
 	}
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using TalroDor.Ads;
 using UnityEngine;
@@ -72,12 +71,20 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void BinderRefusesASaveOfAnotherType()
+	public void BinderRefusesASaveOfAnotherTypeAndTheGameStillStarts()
 	{
 		Game.Start();
 		using (FileStream file = File.Create(SavePath))
 			new BinaryFormatter().Serialize(file, new List<int> { 9 });
-		Assert.Throws<SerializationException>(() => GameManager.instance.Load());
+		Host.Begin();
+		Assert.Empty(Host.Errors);
+		Assert.Equal("0,1,0,0,0,False,False,False,False,0,0,0,0,0,1", State(GameManager.instance));
+
+		// The refused file was closed, so the next save writes it again.
+		GameManager.instance.Save();
+		Game.Do("click \"Main Menu\" LoadLevel 1", "wait 1");
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
