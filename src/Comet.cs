@@ -79,7 +79,7 @@ public class Comet : MonoBehaviour
             {
                 // Casts along the current velocity. The guide is drawn only for the comet nearest
                 // each reflector, because each hit writes its distance into closestComet.
-                RaycastHit2D hit = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y), new Vector2(rigidBody.velocity.x, rigidBody.velocity.y), Mathf.Infinity, mask.value);     //Vectors of the hit
+                RaycastHit2D hit = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y), rigidBody.velocity, Mathf.Infinity, mask.value);     //Vectors of the hit
 
                 if (hit.collider != null)                                                                   //Checks if hit null
                 {

@@ -19,7 +19,7 @@ public class RatioManager : MonoBehaviour
     }
 
     void AdjustElementsForRatio(){
-        float ratio = (float)Screen.height / (float)Screen.width;
+        float ratio = (float)Screen.height / Screen.width;
         if(ratio < 1.34f){
             print("Aspect Ratio < 1.34");
             if(Application.loadedLevel != 9){

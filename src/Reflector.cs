@@ -87,7 +87,7 @@ public class Reflector : MonoBehaviour {
 				ReflectorHandler reflHandler = reflectorHandler.GetComponent<ReflectorHandler>();
 				reflHandler.energyLeft -= transform.localScale.x * energyConsumptionRate;  
 			}
-			GameObject explosion = (GameObject)Instantiate(explosionEffect);
+			GameObject explosion = Instantiate(explosionEffect);
 			explosion.transform.position = transform.position;
 			explosion.transform.rotation = transform.rotation;
 			explosion.transform.localScale = transform.localScale;

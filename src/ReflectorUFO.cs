@@ -60,7 +60,7 @@ public class ReflectorUFO : MonoBehaviour {
 			if(col.gameObject.GetComponent<Comet>().bouncing){
 				SoundManager.instance.cityHitSound.Play();
 				SoundManager.instance.UFOSound.Stop();
-				GameObject explosion = (GameObject)Instantiate(explosionEffect);
+				GameObject explosion = Instantiate(explosionEffect);
 				explosion.transform.position = col.transform.position;
 				theCitizen.GetComponent<Rigidbody2D>().gravityScale = 0.4f;
 				col.gameObject.GetComponent<Comet>().PrepareForDestruction();

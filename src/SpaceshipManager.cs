@@ -111,7 +111,7 @@ public class SpaceshipManager : MonoBehaviour {
 		while (true)
 		{
 			SoundManager.instance.cityHitSound.Play();
-			GameObject theExplosionEffect = (GameObject) Instantiate(explosionEffect);
+			GameObject theExplosionEffect = Instantiate(explosionEffect);
 			// Explosions scatter within ±3 units of the ship in x and y and stay on the ship's z.
 			theExplosionEffect.transform.position = transform.position + new Vector3(Random.Range(-3.0f,3.0f),Random.Range(-3.0f,3.0f),0);
 			yield return new WaitForSeconds(Random.Range(0.4f,1.0f));
@@ -147,7 +147,7 @@ public class SpaceshipManager : MonoBehaviour {
 		RectTransform rect = endgameImage1.gameObject.GetComponent<RectTransform>();
 		// Each image fades in while drifting right by 0.0002 anchor units per step. Both anchors
 		// move together, so the image keeps its width.
-		while (endgameImage1.GetComponent<Image>().color.a < 1.0f)
+		while (endgameImage1.color.a < 1.0f)
 		{
 			Image image = endgameImage1;
 			image.color = image.color + new Color(0,0,0,0.01f);
@@ -179,7 +179,7 @@ public class SpaceshipManager : MonoBehaviour {
 		yield return new WaitForSeconds(1.5f);
 		
 		rect = endgameImage2.gameObject.GetComponent<RectTransform>();
-		while (endgameImage2.GetComponent<Image>().color.a < 1.0f)
+		while (endgameImage2.color.a < 1.0f)
 		{
 			Image image = endgameImage2;
 			image.color = image.color + new Color(0,0,0,0.02f);
@@ -208,7 +208,7 @@ public class SpaceshipManager : MonoBehaviour {
 		yield return new WaitForSeconds(1.5f);
 		
 		rect = endgameImage3.gameObject.GetComponent<RectTransform>();
-		while (endgameImage3.GetComponent<Image>().color.a < 1.0f)
+		while (endgameImage3.color.a < 1.0f)
 		{
 			Image image = endgameImage3;
 			image.color = image.color + new Color(0,0,0,0.02f);
@@ -237,7 +237,7 @@ public class SpaceshipManager : MonoBehaviour {
 		yield return new WaitForSeconds(1.5f);
 		
 		rect = endgameImage4.gameObject.GetComponent<RectTransform>();
-		while (endgameImage4.GetComponent<Image>().color.a < 1.0f)
+		while (endgameImage4.color.a < 1.0f)
 		{
 			Image image = endgameImage4;
 			image.color = image.color + new Color(0,0,0,0.02f);

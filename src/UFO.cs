@@ -27,7 +27,7 @@ public class UFO : MonoBehaviour {
 		initColor = sprite.color;
 		// Starts fully transparent; Update fades it toward the prefab colour.
 		sprite.color = new Vector4(sprite.color.r, sprite.color.g, sprite.color.b, 0.0f);
-		theCitizen = (GameObject)Instantiate(citizen);
+		theCitizen = Instantiate(citizen);
 	}
 
 	// Update is called once per frame

@@ -17,7 +17,7 @@ public class UFOManager : MonoBehaviour
 	void Start()
 	{
 		// First spawn after 3 s, then one every UFOSpawnDelayTime seconds.
-		InvokeRepeating("InstantiateUFO", 3.0f, (float)UFOSpawnDelayTime);
+		InvokeRepeating("InstantiateUFO", 3.0f, UFOSpawnDelayTime);
 	}
 
 	void InstantiateUFO()
@@ -26,11 +26,11 @@ public class UFOManager : MonoBehaviour
 		// scenes theUFO keeps its previous value.
 		if (Application.loadedLevelName.Contains("05"))
 		{
-			theUFO = (GameObject)Instantiate(UFO);
+			theUFO = Instantiate(UFO);
 		}
 		else if (Application.loadedLevelName.Contains("07"))
 		{
-			theUFO = (GameObject)Instantiate(reflectorUFO);
+			theUFO = Instantiate(reflectorUFO);
 		}
 
 		if (leftSpawn)
@@ -45,7 +45,7 @@ public class UFOManager : MonoBehaviour
 
 	public void InstantiateUFORankedPlay()
 	{
-		theUFO = (GameObject)Instantiate(UFO);
+		theUFO = Instantiate(UFO);
 
 		if (leftSpawn)
 		{
