@@ -171,7 +171,7 @@ public class Comet : MonoBehaviour
             }
             else
             {
-                horizontalImpactPosition = Random.Range((-normalCometHorizontalSpawnPositionLimit) * 0.6f, (normalCometHorizontalSpawnPositionLimit) * 0.6f); ;
+                horizontalImpactPosition = Random.Range((-normalCometHorizontalSpawnPositionLimit) * 0.6f, (normalCometHorizontalSpawnPositionLimit) * 0.6f);
             }
 
             // Direction from the spawn x toward the impact x with a drop of 8.2, normalized and

@@ -84,8 +84,7 @@ public class Reflector : MonoBehaviour {
 	void OnCollisionEnter2D(Collision2D col){
 		if(col.collider.name.Contains("Comet")){
 			if(!endOfLine){
-				ReflectorHandler reflHandler = reflectorHandler.GetComponent<ReflectorHandler>();
-				reflHandler.energyLeft -= transform.localScale.x * energyConsumptionRate;  
+				reflectorHandler.GetComponent<ReflectorHandler>().energyLeft -= transform.localScale.x * energyConsumptionRate;
 			}
 			GameObject explosion = Instantiate(explosionEffect);
 			explosion.transform.position = transform.position;

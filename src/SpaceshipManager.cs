@@ -149,8 +149,7 @@ public class SpaceshipManager : MonoBehaviour {
 		// move together, so the image keeps its width.
 		while (endgameImage1.color.a < 1.0f)
 		{
-			Image image = endgameImage1;
-			image.color = image.color + new Color(0,0,0,0.01f);
+			endgameImage1.color = endgameImage1.color + new Color(0,0,0,0.01f);
 			rect.anchorMin = rect.anchorMin + new Vector2(0.0002f,0);
 			rect.anchorMax = rect.anchorMax + new Vector2(0.0002f,0);
 			yield return new WaitForSeconds(0.01f);
@@ -164,13 +163,11 @@ public class SpaceshipManager : MonoBehaviour {
 			// once the anchor passes 0.6. This makes the caption disappear first.
 			if (rect.anchorMax.x > 0.59f)
 			{
-				Text textImage = endgameText;
-				textImage.color = new Color(textImage.color.r, textImage.color.g, textImage.color.b, Mathf.Clamp01(textImage.color.a - 0.02f));
+				endgameText.color = new Color(endgameText.color.r, endgameText.color.g, endgameText.color.b, Mathf.Clamp01(endgameText.color.a - 0.02f));
 			}
 			if (rect.anchorMax.x > 0.6f)
 			{
-				Image image = endgameImage1;
-				image.color = image.color + new Color(0,0,0,-0.015f);
+				endgameImage1.color = endgameImage1.color + new Color(0,0,0,-0.015f);
 			}
 			rect.anchorMin = rect.anchorMin + new Vector2(0.0002f,0);
 			rect.anchorMax = rect.anchorMax + new Vector2(0.0002f,0);
@@ -181,8 +178,7 @@ public class SpaceshipManager : MonoBehaviour {
 		rect = endgameImage2.gameObject.GetComponent<RectTransform>();
 		while (endgameImage2.color.a < 1.0f)
 		{
-			Image image = endgameImage2;
-			image.color = image.color + new Color(0,0,0,0.02f);
+			endgameImage2.color = endgameImage2.color + new Color(0,0,0,0.02f);
 			rect.anchorMin = rect.anchorMin + new Vector2(0.0002f,0);
 			rect.anchorMax = rect.anchorMax + new Vector2(0.0002f,0);
 			yield return new WaitForSeconds(0.01f);
@@ -193,13 +189,11 @@ public class SpaceshipManager : MonoBehaviour {
 		{
 			if (rect.anchorMax.x > 0.59f)
 			{
-				Text textImage = endgameText;
-				textImage.color = new Color(textImage.color.r, textImage.color.g, textImage.color.b, Mathf.Clamp01(textImage.color.a - 0.02f));
+				endgameText.color = new Color(endgameText.color.r, endgameText.color.g, endgameText.color.b, Mathf.Clamp01(endgameText.color.a - 0.02f));
 			}
 			if (rect.anchorMax.x > 0.6f)
 			{
-				Image image = endgameImage2;
-				image.color = image.color + new Color(0,0,0,-0.015f);
+				endgameImage2.color = endgameImage2.color + new Color(0,0,0,-0.015f);
 			}
 			rect.anchorMin = rect.anchorMin + new Vector2(0.0002f,0);
 			rect.anchorMax = rect.anchorMax + new Vector2(0.0002f,0);
@@ -210,8 +204,7 @@ public class SpaceshipManager : MonoBehaviour {
 		rect = endgameImage3.gameObject.GetComponent<RectTransform>();
 		while (endgameImage3.color.a < 1.0f)
 		{
-			Image image = endgameImage3;
-			image.color = image.color + new Color(0,0,0,0.02f);
+			endgameImage3.color = endgameImage3.color + new Color(0,0,0,0.02f);
 			rect.anchorMin = rect.anchorMin + new Vector2(0.0002f,0);
 			rect.anchorMax = rect.anchorMax + new Vector2(0.0002f,0);
 			yield return new WaitForSeconds(0.01f);
@@ -222,13 +215,11 @@ public class SpaceshipManager : MonoBehaviour {
 		{
 			if (rect.anchorMax.x > 0.59f)
 			{
-				Text textImage = endgameText;
-				textImage.color = new Color(textImage.color.r, textImage.color.g, textImage.color.b, Mathf.Clamp01(textImage.color.a - 0.02f));
+				endgameText.color = new Color(endgameText.color.r, endgameText.color.g, endgameText.color.b, Mathf.Clamp01(endgameText.color.a - 0.02f));
 			}
 			if (rect.anchorMax.x > 0.6f)
 			{
-				Image image = endgameImage3;
-				image.color = image.color + new Color(0,0,0,-0.015f);
+				endgameImage3.color = endgameImage3.color + new Color(0,0,0,-0.015f);
 			}
 			rect.anchorMin = rect.anchorMin + new Vector2(0.0002f,0);
 			rect.anchorMax = rect.anchorMax + new Vector2(0.0002f,0);
@@ -239,8 +230,7 @@ public class SpaceshipManager : MonoBehaviour {
 		rect = endgameImage4.gameObject.GetComponent<RectTransform>();
 		while (endgameImage4.color.a < 1.0f)
 		{
-			Image image = endgameImage4;
-			image.color = image.color + new Color(0,0,0,0.02f);
+			endgameImage4.color = endgameImage4.color + new Color(0,0,0,0.02f);
 			rect.anchorMin = rect.anchorMin + new Vector2(0.0002f,0);
 			rect.anchorMax = rect.anchorMax + new Vector2(0.0002f,0);
 			yield return new WaitForSeconds(0.01f);
@@ -251,15 +241,13 @@ public class SpaceshipManager : MonoBehaviour {
 		{
 			if (rect.anchorMax.x > 0.59f)
 			{
-				Text textImage = endgameText;
-				textImage.color = new Color(textImage.color.r, textImage.color.g, textImage.color.b, Mathf.Clamp01(textImage.color.a - 0.02f));
+				endgameText.color = new Color(endgameText.color.r, endgameText.color.g, endgameText.color.b, Mathf.Clamp01(endgameText.color.a - 0.02f));
 			}
 			if (rect.anchorMax.x > 0.6f)
 			{
-				Image image = endgameImage4;
 				// The last image fades at 0.005 per step instead of 0.015, so it lingers about
 				// three times longer.
-				image.color = image.color + new Color(0,0,0,-0.005f);
+				endgameImage4.color = endgameImage4.color + new Color(0,0,0,-0.005f);
 			}
 			rect.anchorMin = rect.anchorMin + new Vector2(0.0002f,0);
 			rect.anchorMax = rect.anchorMax + new Vector2(0.0002f,0);
@@ -363,8 +351,7 @@ public class SpaceshipManager : MonoBehaviour {
 	
 	void LerpText()
 	{
-		Text textImage = endgameText;
-		textImage.color = textImage.color + new Color(0,0,0,0.02f);
+		endgameText.color = endgameText.color + new Color(0,0,0,0.02f);
 		if (endgameText.color.a >= 1.0f)
 		{
 			CancelInvoke("LerpText");
