@@ -203,8 +203,8 @@ public class Comet : MonoBehaviour
 
     public void ExplodeComet()
     {
-        GameObject comet = Instantiate(explosionEffect);
-        comet.transform.position = gameObject.transform.position;   //Transform position in game object is for the particle placement
+        GameObject explosion = Instantiate(explosionEffect);
+        explosion.transform.position = gameObject.transform.position;   //Transform position in game object is for the particle placement
     }
 
     void ChangePhase()
@@ -300,10 +300,10 @@ public class Comet : MonoBehaviour
     public void PrepareForDestruction()
     {
         preparedForDestruction = true;                                                      //Prepared for destruction is true
-        SpriteRenderer guide = gameObject.GetComponent<SpriteRenderer>();                   //Gets the sprite renderer
-        if (guide != null)                                                                  //Hides the sprite
+        SpriteRenderer sprite = gameObject.GetComponent<SpriteRenderer>();                  //Gets the sprite renderer
+        if (sprite != null)                                                                 //Hides the sprite
         {
-            guide.enabled = false;
+            sprite.enabled = false;
         }
         gameObject.GetComponent<Collider2D>().enabled = false;                              //Sets the collider to false
         transform.GetChild(0).gameObject.GetComponent<ParticleSystem>().enableEmission = false; //Sets particles to false
@@ -348,8 +348,8 @@ public class Comet : MonoBehaviour
         else if (col.name == "Weak Point" && bouncing && spaceship.GetComponent<SpaceshipManager>().weaponHitable)   //Using weak points 
         {
             SoundManager.instance.cityHitSound.Play();                      //What sound to play when weak point hits the spaceship
-            GameObject comet = Instantiate(explosionEffect);  //Explosion effect
-            comet.transform.position = gameObject.transform.position;       //Comet position
+            GameObject explosion = Instantiate(explosionEffect);  //Explosion effect
+            explosion.transform.position = gameObject.transform.position;       //Comet position
             if (!spaceship.GetComponent<SpaceshipManager>().weaponDisabled) //If spaceship manager weapon is not disabled
             {
                 // Disable hits are counted only while the weapon is still working. Hit points drop

@@ -40,17 +40,17 @@ public class Reflector : MonoBehaviour {
 		if(!endOfLine && Input.touchCount <= 1){
 			Vector3 mousePosition = Input.mousePosition;
 			mousePosition.z = thisCamera.farClipPlane - 5;
-			Vector3 screenPosition = thisCamera.ScreenToWorldPoint(mousePosition);
+			Vector3 worldPosition = thisCamera.ScreenToWorldPoint(mousePosition);
 			if(linePoints == null){
 				linePoints = new Vector3[2];
 			}
 			if(lineCount == 0){
-				linePoints[0] = screenPosition;
+				linePoints[0] = worldPosition;
 				lineCount = 1;
 				lineLength = Vector3.Distance (linePoints[0], linePoints[1]);
 				UpdateLine();
-			} else if(Vector3.Distance(screenPosition, linePoints[1]) > 0.1f){
-				linePoints[1] = screenPosition;
+			} else if(Vector3.Distance(worldPosition, linePoints[1]) > 0.1f){
+				linePoints[1] = worldPosition;
 				lineCount = 2;
 				lineLength = Vector3.Distance (linePoints[0], linePoints[1]);
 				UpdateLine();

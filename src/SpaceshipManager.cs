@@ -274,7 +274,7 @@ public class SpaceshipManager : MonoBehaviour {
 		// On the first pass blue is still low, so the chain goes red, then green, then clear red,
 		// then blue, then clear green, then back to red.
 		if (endgamePanelImage.color.b >= 0.08f)
-			StartCoroutine(clearBlueChannel());
+			StartCoroutine(ClearBlueChannel());
 		else
 			StartCoroutine(FillGreenChannel());
 	}
@@ -327,7 +327,7 @@ public class SpaceshipManager : MonoBehaviour {
 		StartCoroutine(ClearGreenChannel());
 	}
 	
-	IEnumerator clearBlueChannel()
+	IEnumerator ClearBlueChannel()
 	{
 		while (endgamePanelImage.color.b > 0.01f)
 		{

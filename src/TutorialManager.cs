@@ -51,7 +51,7 @@ public class TutorialManager : MonoBehaviour
 	private Vector3 reflectorOriginalPosition;
 	private Vector3 reflectorOriginalScale;
 
-	private Vector3 oneTuchOriginalPosition;
+	private Vector3 oneTouchOriginalPosition;
 
 	/// <summary>
 	/// Current tip index; starts at 1 and is only ever incremented, so each while loop below runs
@@ -129,7 +129,7 @@ public class TutorialManager : MonoBehaviour
 				yield return new WaitForSeconds(0.5f);
 				reflector.transform.position = reflectorOriginalPosition;
 				reflector.transform.localScale = reflectorOriginalScale;
-				oneTouchTexture.transform.position = oneTuchOriginalPosition;
+				oneTouchTexture.transform.position = oneTouchOriginalPosition;
 				// Reload the lerp values from the reset transform so the next pass starts from the
 				// original size.
 				reflectorLerpValue = reflector.transform.localScale.x;
@@ -589,7 +589,7 @@ public class TutorialManager : MonoBehaviour
 				{
 					reflectorOriginalPosition = reflector.transform.position;
 					reflectorOriginalScale = reflector.transform.localScale;
-					oneTuchOriginalPosition = oneTouchTexture.transform.position;
+					oneTouchOriginalPosition = oneTouchTexture.transform.position;
 					reflectorLerpValue = reflector.transform.localScale.x;
 					oneTouchLerpValue = oneTouchTexture.transform.position.x;
 				
