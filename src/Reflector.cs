@@ -74,7 +74,7 @@ public class Reflector : MonoBehaviour {
 	private void AdjustCollider(){
 		Vector3 middleOfPoints = new Vector3((linePoints[1].x + linePoints[0].x) / 2, (linePoints[1].y + linePoints[0].y) / 2, linePoints[0].z);
 		transform.position = middleOfPoints;
-		float angle =  57.29578f * Mathf.Atan2((linePoints[1].y - linePoints[0].y), (linePoints[1].x - linePoints[0].x));
+		float angle =  Mathf.Rad2Deg * Mathf.Atan2((linePoints[1].y - linePoints[0].y), (linePoints[1].x - linePoints[0].x));
 		transform.eulerAngles = new Vector3(0, 0, angle);
 		Vector3 newScale = transform.localScale;
 		newScale.x = Mathf.Sqrt (Mathf.Pow( (linePoints[1].x - linePoints[0].x), 2) + Mathf.Pow( (linePoints[1].y - linePoints[0].y), 2));

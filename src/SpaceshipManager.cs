@@ -389,7 +389,7 @@ public class SpaceshipManager : MonoBehaviour {
 		{
 			weaponDisabled = true;
 			weakPoint.GetComponent<SpriteRenderer>().color = weaponOffColor;
-			nDisableHitsLeft = 3;
+			nDisableHitsLeft = nDisableHits;
 			CancelInvoke("WarmUpWeapon");
 		}
 	}
